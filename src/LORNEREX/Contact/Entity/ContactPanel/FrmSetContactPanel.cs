@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using PELDEBEX.Client.Access.Cache.Shared;
+using static PELDEBEX.Client.Access.Cache.Shared;
 using PELDEBEX.Client.Config;
 using PELDEBEX.Client.Entity.ContactPanel;
 using PELDEBEX.Client.Entity.EntityPanel;
