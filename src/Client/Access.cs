@@ -38,8 +38,6 @@ namespace PELDEBEX.Client.Access.Proxy
             this.EntityType = EntityType.Employee;
         }
 
-        public string Name { get; set; }
-
         public bool IsAdministrator { get; set; }
 
         public List<Permission> Permissions { get; set; } = new List<Permission>();

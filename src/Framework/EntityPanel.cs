@@ -137,6 +137,7 @@ namespace PELDEBEX.Client.Framework.Entity.EntityPanel
                 this.mListView.Items.Add(new ListViewItem(bindItem.Text, bindItem.ImageIndex) { Tag = bindItem });
             }
             this.mListView.EndUpdate();
+            this.ListView_SelectedIndexChanged(this, System.EventArgs.Empty);
         }
 
         private void ListView_ColumnClick(object sender, ColumnClickEventArgs e)
