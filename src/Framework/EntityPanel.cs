@@ -112,12 +112,13 @@ namespace PELDEBEX.Client.Framework.Entity.EntityPanel
 
         public void LoadEntities()
         {
+            var comparer = this._GetEntityComparer();
             this.mBindItems = new List<IListViewBindItem>();
             foreach (var item in this._LoadEntities(this.ParentEntity, this.ParentRelation))
             {
                 var bindItem = this._NewBindItem();
                 bindItem.Item = item;
-                bindItem.EntityComparer = this._GetEntityComparer();
+                bindItem.EntityComparer = comparer;
                 this.mBindItems.Add(bindItem);
             }
             this.ShowBindItems();
