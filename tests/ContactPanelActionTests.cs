@@ -5,12 +5,14 @@ using System.Windows.Forms;
 using PELDEBEX.Client.Access.Proxy;
 using PELDEBEX.Client.Entity;
 using PELDEBEX.Client.Framework.Business;
+using PELDEBEX.Client.Framework.Email.Action.DragItems;
 using PELDEBEX.Client.Framework.Email.Action.EventArgs;
 using PELDEBEX.Client.Framework.Entity.EntityPanel;
 using PELDEBEX.Client.Framework.Entity.EntityPanel.Types;
 using PELDEBEX.Client.Framework.Fax.Action.DragItems;
 using PELDEBEX.Client.Framework.Main;
 using PELDEBEX.Client.Framework.Main.BusinessPanel.DragItems;
+using PELDEBEX.Client.Framework.Phone.Action.DragItems;
 using PELDEBEX.Client.Icon;
 using PELDEBEX.ServerCluster.Entity;
 using Xunit;
@@ -57,15 +59,16 @@ namespace PELDEBEX.Client.Tests
             PanelMenus Menus(ProjectItem project) => (PanelMenus)Call(panel, "_GetPanelMenus", project, EntityRelationType.History, selected);
 
             var menus = Menus(new ProjectItem { AuthorId = Me });
-            Assert.False(menus.Add || menus.Edit || menus.Delete || menus.Paste || menus.NewTask || menus.ShareToProject);
-            menus = Menus(new ProjectItem { AuthorId = Me, ShareProjectParticipants = true });
+            Assert.True(menus.Add && menus.Edit && menus.Delete && menus.Paste && menus.NewTask);
+            Assert.False(menus.ShareToProject);
+            menus = Menus(new ProjectItem { AuthorId = Other });
+            Assert.False(menus.Add || menus.Edit || menus.Delete || menus.Paste || menus.NewTask);
+            menus = Menus(new ProjectItem { AuthorId = Other, ShareProjectParticipants = true, PermittedTabs = new PermittedTabs { Tabs = { TabsEnum.Task } } });
             Assert.True(menus.Edit && menus.NewTask);
             Assert.False(menus.Add || menus.Delete);
             menus = Menus(new ProjectItem { AuthorId = Other, AllowManageParticipants = true });
             Assert.True(menus.Add && menus.Delete);
             Assert.False(menus.NewTask);
-            menus = Menus(new ProjectItem { AuthorId = Other, ShareProjectParticipants = true, PermittedTabs = new PermittedTabs { Tabs = { TabsEnum.Task } } });
-            Assert.True(menus.NewTask);
         }
 
         [Fact]
@@ -78,7 +81,7 @@ namespace PELDEBEX.Client.Tests
             var participant = new ProjectItem { AuthorId = Other, ShareProjectParticipants = true, PermittedTabs = new PermittedTabs { Tabs = { TabsEnum.Task, TabsEnum.Document } } };
 
             string Tabs(ProjectItem project, IEntityItem[] selectedItems) =>
-                string.Join(",", ((IList<ItemType>)Call(panel, "_GetPanelContentItems", project, EntityRelationType.Default, selectedItems)).Distinct());
+                string.Join(",", ((IList<ItemType>)Call(panel, "_GetPanelContentItems", project, EntityRelationType.Default, selectedItems)));
 
             Assert.Equal("RelationComment,RelationTask,RelationOpportunity,RelationDocument", Tabs(author, selected));
             Assert.Equal("RelationComment,RelationTask,RelationDocument", Tabs(participant, selected));
@@ -101,6 +104,8 @@ namespace PELDEBEX.Client.Tests
             Assert.Equal(DragDropEffects.None, Drop(new EntityDragItem { EntityType = EntityType.Note }, contact));
             Assert.Equal(DragDropEffects.None, Drop(new[] { new NewEmailEventArgs { IsKnown = true } }, null));
             Assert.Equal(DragDropEffects.Link, Drop(new[] { new NewEmailEventArgs { IsKnown = true } }, contact));
+            Assert.Equal(DragDropEffects.Link, Drop(new EmailDragItem(), null));
+            Assert.Equal(DragDropEffects.Link, Drop(new PhoneDragItem(), null));
             Assert.Equal(DragDropEffects.None, Drop(new FaxDragItem(), null));
             Assert.Equal(DragDropEffects.Link, Drop(new FaxDragItem(), contact));
 

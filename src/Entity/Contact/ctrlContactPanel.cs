@@ -148,7 +148,7 @@ namespace PELDEBEX.Client.Entity {
             bool permittedEntityCU = true;
             if( parentRelation == EntityRelationType.History && parentEntity != null && parentEntity.EntityType == EntityType.Project ) {
                 ProjectItem project = (ProjectItem)parentEntity;
-                if( project.AuthorId == Global.Global.LoginUserId )
+                if( project.AuthorId != Global.Global.LoginUserId )
                     ifModifyEntity = false;
                 if( !project.ShareProjectParticipants )
                     permittedEntity = false;
@@ -255,7 +255,6 @@ namespace PELDEBEX.Client.Entity {
             if( parentEntity != null && parentEntity.EntityType == EntityType.Project ) {
                 ProjectItem project = (ProjectItem)parentEntity;
 
-                items.Add(ItemType.RelationComment);
                 if( project.AuthorId == Global.Global.LoginUserId ) {
                     if( Global.Global.IsEnabled(ClientFeatureType.Email) ) items.Add(ItemType.RelationEmail);
                     if( Global.Global.IsEnabled(ClientFeatureType.Recording) || Global.Global.IsEnabled(ClientFeatureType.RecordingCompliance) ) items.Add(ItemType.RelationRecord);
@@ -312,8 +311,8 @@ namespace PELDEBEX.Client.Entity {
                 return DragDropEffects.Link;
             } else if( type == typeof(NewEmailEventArgs[]) || type == typeof(EmailDragItem) ) {
                 if (ParentRelation == EntityRelationType.History) return DragDropEffects.None;
-                NewEmailEventArgs[] newEmails = (NewEmailEventArgs[])dropObj;
-                if( newEmails[0].IsKnown && destItem == null )
+                NewEmailEventArgs[] newEmails = dropObj as NewEmailEventArgs[];
+                if( newEmails != null && newEmails[0].IsKnown && destItem == null )
                     return DragDropEffects.None;
                 return DragDropEffects.Link;
             } else if( type == typeof(NewFaxEventArgs[]) || type == typeof(FaxDragItem) ) {
@@ -333,8 +332,8 @@ namespace PELDEBEX.Client.Entity {
                 return DragDropEffects.None;
             } else if( type == typeof(NewPhoneEventArgs[]) || type == typeof(PhoneDragItem) ) {
                 if (ParentRelation == EntityRelationType.History) return DragDropEffects.None;
-                NewPhoneEventArgs[] phones = (NewPhoneEventArgs[])dropObj;
-                if( phones[0].IsKnown && destItem == null )
+                NewPhoneEventArgs[] phones = dropObj as NewPhoneEventArgs[];
+                if( phones != null && phones[0].IsKnown && destItem == null )
                     return DragDropEffects.None;
                 return DragDropEffects.Link;
             } else if( type == typeof(NewCalendarEventArgs[]) || type == typeof(CalendarDragItem) ) {
