@@ -107,7 +107,7 @@ namespace PELDEBEX.Client.Tests
             Global.Global.FrmMain = new FrmMain();
             Global.Global.FrmMain.Show();
             var monitor = new BirthdayMonitor(NullLoggerFactory.Instance);
-            Call(monitor, "_getBirthdayRecord");
+            Call(monitor, "GetBirthdayRecord");
             return monitor;
         }
 

@@ -11,10 +11,10 @@ namespace PELDEBEX.Client.Entity
     [ModuleAttribute("Contact.Modules.Birthday")]
     public class BirthdayModule : BaseClass
     {
-        private readonly IBirthdayMonitor mIbirthdayMonitor;
+        private readonly IBirthdayMonitor mBirthdayMonitor;
         public BirthdayModule()
         {
-            this.mIbirthdayMonitor = ServiceProviderExtensions.GetService<IBirthdayMonitor>(ApplicationDependencyInjection.ServiceProvider);
+            this.mBirthdayMonitor = ServiceProviderExtensions.GetService<IBirthdayMonitor>(ApplicationDependencyInjection.ServiceProvider);
         }
 
         public override void RegisterHandlers()
@@ -25,9 +25,9 @@ namespace PELDEBEX.Client.Entity
         public override void Initialize()
         {
             this.RegisterHandlers(); 
-            this.mIbirthdayMonitor.Start();
+            this.mBirthdayMonitor.Start();
         }
-        private EventArgs OnContactBirthday(String e, Object o, EventArgs w)
+        private EventArgs OnContactBirthday(String action, Object sender, EventArgs args)
         {
             var form = FrmContactBirthday.Instance;
             form.Show();

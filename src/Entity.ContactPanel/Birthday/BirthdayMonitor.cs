@@ -18,16 +18,16 @@ namespace PELDEBEX.Client.Entity
 {
     public class BirthdayMonitor : IBirthdayMonitor, IMonitor
     {
-        private readonly Int32 mIinterval;
-        private readonly Int32 mImaxRetryTimes;
+        private readonly Int32 mInterval;
+        private readonly Int32 mMaxRetryTimes;
         private readonly ILogger<BirthdayMonitor> mLogger;
 
-        private BirthdayRecord mDbirthdayRecordFile;
+        private BirthdayRecord mBirthdayRecord;
         private Thread mThreadMonitor;
         public BirthdayMonitor(ILoggerFactory loggerFactory)
         {
-            this.mIinterval = 60000;// 1 Minutes
-            this.mImaxRetryTimes = 3;
+            this.mInterval = 60000;// 1 Minutes
+            this.mMaxRetryTimes = 3;
             this.mLogger = loggerFactory.CreateLogger<BirthdayMonitor>();
         }
 
@@ -36,7 +36,7 @@ namespace PELDEBEX.Client.Entity
         {
             Stop();
 
-            this.mDbirthdayRecordFile = this._getBirthdayRecord();
+            this.mBirthdayRecord = this.GetBirthdayRecord();
 
             this.mThreadMonitor = new Thread(MonitorLoop)
             {
@@ -80,7 +80,7 @@ namespace PELDEBEX.Client.Entity
                 try
                 {
                     this.CheckBirthdays();
-                    Thread.Sleep(this.mIinterval);
+                    Thread.Sleep(this.mInterval);
                 }
                 catch (ThreadAbortException e)
                 {
@@ -91,7 +91,7 @@ namespace PELDEBEX.Client.Entity
                 catch (Exception e)
                 {
                     this.mLogger.LogError(e, StringTable.ResourceStrings.GetString(372));
-                    Thread.Sleep(this.mIinterval);
+                    Thread.Sleep(this.mInterval);
                 }
             }
         }
@@ -118,15 +118,15 @@ namespace PELDEBEX.Client.Entity
             catch (Exception e)
             {
                 this.mLogger.LogError(e, StringTable.ResourceStrings.GetString(436));
-                this.mDbirthdayRecordFile.ErrorDateTime = today;
-                this.mDbirthdayRecordFile.RetryTimes++;
-                this.SaveBirthdayRecord(this.mDbirthdayRecordFile);
+                this.mBirthdayRecord.ErrorDateTime = today;
+                this.mBirthdayRecord.RetryTimes++;
+                this.SaveBirthdayRecord(this.mBirthdayRecord);
                 return;
             }
 
-            this.mDbirthdayRecordFile.LastNotificationDateTime = today;
-            this.mDbirthdayRecordFile.RetryTimes = 0;
-            this.SaveBirthdayRecord(this.mDbirthdayRecordFile);
+            this.mBirthdayRecord.LastNotificationDateTime = today;
+            this.mBirthdayRecord.RetryTimes = 0;
+            this.SaveBirthdayRecord(this.mBirthdayRecord);
         }
         private void ExecuteBirthdayAction()
         {
@@ -145,28 +145,28 @@ namespace PELDEBEX.Client.Entity
 
             var setting = ContactBirthdayConfig.InstanceOf().BirthdaySetting;
 
-            if (this.mDbirthdayRecordFile.LastNotificationDateTime.Date == aDateTime.Date)
+            if (this.mBirthdayRecord.LastNotificationDateTime.Date == aDateTime.Date)
             {
                 return false;
             }
 
-            if (aDateTime.Date == this.mDbirthdayRecordFile.ErrorDateTime.Date)
+            if (aDateTime.Date == this.mBirthdayRecord.ErrorDateTime.Date)
             {
-                if (this.mDbirthdayRecordFile.RetryTimes > this.mImaxRetryTimes)
+                if (this.mBirthdayRecord.RetryTimes > this.mMaxRetryTimes)
                 {
                     return false;
                 }
             }
             else
             {
-                this.mDbirthdayRecordFile.RetryTimes = 0;
+                this.mBirthdayRecord.RetryTimes = 0;
             }
 
-            if (!setting.ReminderTimes.TryGetValue(Global.Global.LoginUserId, out TimeSpan reminderTimes))
+            if (!setting.ReminderTimes.TryGetValue(Global.Global.LoginUserId, out TimeSpan reminderTime))
             {
-                reminderTimes = TimeSpan.Zero;
+                reminderTime = TimeSpan.Zero;
             }
-            if (aDateTime.TimeOfDay > reminderTimes)
+            if (aDateTime.TimeOfDay > reminderTime)
             {
                 return true;
             }
@@ -174,20 +174,20 @@ namespace PELDEBEX.Client.Entity
             return false;
         }
 
-        private BirthdayRecord _getBirthdayRecord()
+        private BirthdayRecord GetBirthdayRecord()
         {
-            if (this.mDbirthdayRecordFile != null)
+            if (this.mBirthdayRecord != null)
             {
-                return this.mDbirthdayRecordFile;
+                return this.mBirthdayRecord;
             }
             
             try
             {
-                var file_path = this.BirthdayRecordFile();
-                if (File.Exists(file_path))
+                var filePath = this.BirthdayRecordFile();
+                if (File.Exists(filePath))
                 {
-                    var json = File.ReadAllText(file_path);
-                    this.mDbirthdayRecordFile = JsonUtils.FromJson<BirthdayRecord>(json);
+                    var json = File.ReadAllText(filePath);
+                    this.mBirthdayRecord = JsonUtils.FromJson<BirthdayRecord>(json);
                 }
             }
             catch (Exception e)
@@ -195,25 +195,25 @@ namespace PELDEBEX.Client.Entity
                 this.mLogger.LogError(e, StringTable.ResourceStrings.GetString(488));
             }
 
-            if (this.mDbirthdayRecordFile == null)
+            if (this.mBirthdayRecord == null)
             {
-                this.mDbirthdayRecordFile = new BirthdayRecord();
+                this.mBirthdayRecord = new BirthdayRecord();
             }
-            return this.mDbirthdayRecordFile;
+            return this.mBirthdayRecord;
         }
 
         private void SaveBirthdayRecord(BirthdayRecord aRecord)
         {
             try
             {
-                var file_path = this.BirthdayRecordFile();
+                var filePath = this.BirthdayRecordFile();
 
-                if (File.Exists(file_path))
+                if (File.Exists(filePath))
                 {
-                    File.Delete(file_path);
+                    File.Delete(filePath);
                 }
 
-                File.WriteAllText(file_path, JsonUtils.ToJson(aRecord));
+                File.WriteAllText(filePath, JsonUtils.ToJson(aRecord));
             }
             catch (Exception e)
             {
