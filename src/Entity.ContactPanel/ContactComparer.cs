@@ -88,15 +88,15 @@ namespace PELDEBEX.Client.Entity
                             return 0;
                     }
                 case SortOptions.LastActivity:
-                    var lastActivityOptionsX = contactBindItemX.EntityItem.LastActivityTime;
-                    var lastActivityOptionsY = contactBindItemY.EntityItem.LastActivityTime;
+                    var lastActivityX = contactBindItemX.EntityItem.LastActivityTime;
+                    var lastActivityY = contactBindItemY.EntityItem.LastActivityTime;
 
                     switch (SortOrder)
                     {
                         case SortOrder.Ascending:
-                            return lastActivityOptionsX.CompareTo(lastActivityOptionsY);
+                            return lastActivityX.CompareTo(lastActivityY);
                         case SortOrder.Descending:
-                            return lastActivityOptionsY.CompareTo(lastActivityOptionsX);
+                            return lastActivityY.CompareTo(lastActivityX);
                         default:
                             return 0;
                     }

@@ -21,24 +21,24 @@ namespace PELDEBEX.Client.Entity
     [Module("Entity.ContactPanel.Modules.SetContactPanel", AllowMultipleInstances = true)]
     public sealed class FrmSetContactPanel : BaseForm
     {
-        private CtrlContactCheckedPanel ctrlContactPanel;
-        private IContainer _components;
+        private CtrlContactCheckedPanel ctrlContactCheckedPanel;
+        private IContainer components;
         private SimpleButton btnOK;
-        private SimpleButton _btnCancel;
-        private LabelControl _lblFirstName;
+        private SimpleButton btnCancel;
+        private LabelControl lblFirstName;
         private TextEdit tbFirstName;
-        private LabelControl _lblLastName;
+        private LabelControl lblLastName;
         private TextEdit tbLastName;
 
         public FrmSetContactPanel()
         {
-            InitializeComponent2();
+            InitializeComponent();
             InitializeLayout();
             RegisterEventHandlers();
             RegisterHandlers();
         }
 
-        public IEntityItem[] CheckedContacts => ctrlContactPanel.CheckedItems;
+        public IEntityItem[] CheckedContacts => ctrlContactCheckedPanel.CheckedItems;
 
         public ContactItem NewContact => GetContactFromNameBoxes();
 
@@ -46,15 +46,15 @@ namespace PELDEBEX.Client.Entity
         {
             Icon = ControlIconList.ToIcon(ControlIconList.ImageList.Images[ControlIconList.Contact]);
 
-            ctrlContactPanel = new CtrlContactCheckedPanel();
-            ctrlContactPanel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            ctrlContactPanel.Location = new System.Drawing.Point(0, 0);
-            ctrlContactPanel.Name = "ctrlWorkQueItemPanel1";
-            ctrlContactPanel.Size = new System.Drawing.Size(306, 361);
-            ctrlContactPanel.TabIndex = 5;
-            Controls.Add(ctrlContactPanel);
+            ctrlContactCheckedPanel = new CtrlContactCheckedPanel();
+            ctrlContactCheckedPanel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            ctrlContactCheckedPanel.Location = new System.Drawing.Point(0, 0);
+            ctrlContactCheckedPanel.Name = "ctrlWorkQueItemPanel1";
+            ctrlContactCheckedPanel.Size = new System.Drawing.Size(306, 361);
+            ctrlContactCheckedPanel.TabIndex = 5;
+            Controls.Add(ctrlContactCheckedPanel);
 
-            _lblFirstName.Anchor = _lblLastName.Anchor = AnchorStyles.Left | AnchorStyles.Bottom;
+            lblFirstName.Anchor = lblLastName.Anchor = AnchorStyles.Left | AnchorStyles.Bottom;
             tbFirstName.Anchor = tbLastName.Anchor = AnchorStyles.Left | AnchorStyles.Bottom | AnchorStyles.Right;
 
             PopulateLanguageText();
@@ -62,7 +62,7 @@ namespace PELDEBEX.Client.Entity
 
         private void RegisterEventHandlers()
         {
-            _btnCancel.Click += btnCancel_Click;
+            btnCancel.Click += btnCancel_Click;
             btnOK.Click += btnOK_Click;
 
             LanguageService.LanguageChanged += LanguageService_LanguageChanged;
@@ -78,7 +78,7 @@ namespace PELDEBEX.Client.Entity
 
         private EventArgs CommandHandlerSet(string action, object sender, EventArgs args)
         {
-            ctrlContactPanel.LoadEntities();
+            ctrlContactCheckedPanel.LoadEntities();
 
             if (((EntityContactPanelArgs)args).Entities != null)
             {
@@ -92,7 +92,7 @@ namespace PELDEBEX.Client.Entity
                     }
                 }
 
-                ctrlContactPanel.CheckItems(entities.ToArray());
+                ctrlContactCheckedPanel.CheckItems(entities.ToArray());
             }
 
             var contact = ((EntityContactPanelArgs)args).NewContact;
@@ -107,7 +107,7 @@ namespace PELDEBEX.Client.Entity
         private EventArgs RequestCheckedContacts(string action, object sender, EventArgs args)
         {
             var entityList = new List<PELDEBEX.ServerCluster.Object.Entity>();
-            foreach (var entityItem in ctrlContactPanel.CheckedItems)
+            foreach (var entityItem in ctrlContactCheckedPanel.CheckedItems)
                 entityList.Add(entityItem.Entity);
 
             return new EntityContactPanelArgs(entityList, GetContactFromNameBoxes());
@@ -172,9 +172,9 @@ namespace PELDEBEX.Client.Entity
         private void PopulateLanguageText()
         {
             Text = LanguageService.GetString(LanguageResourceKeys.Frm_SetContactPanel_Title, EntityName.Contact);
-            _lblFirstName.Text = LanguageService.GetString(LanguageResourceKeys.Frm_SetContactPanel_FirstName);
-            _lblLastName.Text = LanguageService.GetString(LanguageResourceKeys.Frm_SetContactPanel_LastName);
-            _btnCancel.Text = LanguageService.GetString(LanguageResourceKeys.Frm_FrmCancel);
+            lblFirstName.Text = LanguageService.GetString(LanguageResourceKeys.Frm_SetContactPanel_FirstName);
+            lblLastName.Text = LanguageService.GetString(LanguageResourceKeys.Frm_SetContactPanel_LastName);
+            btnCancel.Text = LanguageService.GetString(LanguageResourceKeys.Frm_FrmCancel);
             btnOK.Text = LanguageService.GetString(LanguageResourceKeys.Frm_FrmOk);
         }
 
@@ -184,18 +184,18 @@ namespace PELDEBEX.Client.Entity
             {
                 LanguageService.LanguageChanged -= LanguageService_LanguageChanged;
 
-                _components?.Dispose();
+                components?.Dispose();
             }
             base.Dispose(disposing);
         }
 
-        private void InitializeComponent2()
+        private void InitializeComponent()
         {
             this.btnOK = new DevExpress.XtraEditors.SimpleButton();
-            this._btnCancel = new DevExpress.XtraEditors.SimpleButton();
-            this._lblFirstName = new DevExpress.XtraEditors.LabelControl();
+            this.btnCancel = new DevExpress.XtraEditors.SimpleButton();
+            this.lblFirstName = new DevExpress.XtraEditors.LabelControl();
             this.tbFirstName = new DevExpress.XtraEditors.TextEdit();
-            this._lblLastName = new DevExpress.XtraEditors.LabelControl();
+            this.lblLastName = new DevExpress.XtraEditors.LabelControl();
             this.tbLastName = new DevExpress.XtraEditors.TextEdit();
             ((System.ComponentModel.ISupportInitialize)(this.tbFirstName.Properties)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.tbLastName.Properties)).BeginInit();
@@ -212,21 +212,21 @@ namespace PELDEBEX.Client.Entity
             //
             // btnCancel
             //
-            this._btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this._btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this._btnCancel.Location = new System.Drawing.Point(221, 427);
-            this._btnCancel.Name = "btnCancel";
-            this._btnCancel.Size = new System.Drawing.Size(75, 23);
-            this._btnCancel.TabIndex = 3;
-            this._btnCancel.Text = "Cancel";
+            this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnCancel.Location = new System.Drawing.Point(221, 427);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new System.Drawing.Size(75, 23);
+            this.btnCancel.TabIndex = 3;
+            this.btnCancel.Text = "Cancel";
             //
             // lblFirstName
             //
-            this._lblFirstName.Location = new System.Drawing.Point(12, 370);
-            this._lblFirstName.Name = "lblFirstName";
-            this._lblFirstName.Size = new System.Drawing.Size(55, 13);
-            this._lblFirstName.TabIndex = 6;
-            this._lblFirstName.Text = "First name";
+            this.lblFirstName.Location = new System.Drawing.Point(12, 370);
+            this.lblFirstName.Name = "lblFirstName";
+            this.lblFirstName.Size = new System.Drawing.Size(55, 13);
+            this.lblFirstName.TabIndex = 6;
+            this.lblFirstName.Text = "First name";
             //
             // tbFirstName
             //
@@ -237,11 +237,11 @@ namespace PELDEBEX.Client.Entity
             //
             // lblLastName
             //
-            this._lblLastName.Location = new System.Drawing.Point(12, 401);
-            this._lblLastName.Name = "lblLastName";
-            this._lblLastName.Size = new System.Drawing.Size(54, 13);
-            this._lblLastName.TabIndex = 8;
-            this._lblLastName.Text = "Last name";
+            this.lblLastName.Location = new System.Drawing.Point(12, 401);
+            this.lblLastName.Name = "lblLastName";
+            this.lblLastName.Size = new System.Drawing.Size(54, 13);
+            this.lblLastName.TabIndex = 8;
+            this.lblLastName.Text = "Last name";
             //
             // tbLastName
             //
@@ -256,11 +256,11 @@ namespace PELDEBEX.Client.Entity
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(306, 457);
             this.Controls.Add(this.tbLastName);
-            this.Controls.Add(this._lblLastName);
+            this.Controls.Add(this.lblLastName);
             this.Controls.Add(this.tbFirstName);
-            this.Controls.Add(this._lblFirstName);
+            this.Controls.Add(this.lblFirstName);
             this.Controls.Add(this.btnOK);
-            this.Controls.Add(this._btnCancel);
+            this.Controls.Add(this.btnCancel);
             this.Name = "FrmSetContactPanel";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Contact Panel";
